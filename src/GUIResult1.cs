@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class GUIResult1 : MonoBehaviour
 {
-    private int currentSecond;
+    private int currentSecond = -1; //El primer paso es el 0
     public float tiempoIni; //Tiempo en el que se han activado los elementos
     public Text infoLevel;
     public Sprite[] skillsImgs;
@@ -286,8 +286,8 @@ public class GUIResult1 : MonoBehaviour
         imgPremio.gameObject.SetActive(true);
         txtPremio.gameObject.SetActive(true);
 
-        // The upper bound of Random.Range(int, int) is exclusive, so rand is 0 to 4.
-        int rand = Random.Range(0, 5);
+        // The upper bound of Random.Range(int, int) is exclusive, so rand is 0 to 3, one of the four stats.
+        int rand = Random.Range(0, 4);
 
         switch (rand)
         {
