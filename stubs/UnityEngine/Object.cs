@@ -15,16 +15,10 @@ namespace UnityEngine
 
         public static implicit operator bool(Object obj) => obj is not null && !obj.destroyed;
 
-        /// <summary>A GameObject comes back as a copy of its whole hierarchy, another asset as a copy.</summary>
-        public static Object Instantiate(Object original)
-        {
-            if (original is GameObject go)
-                return go.Copy(null);
-            var copy = (Object)original.MemberwiseClone();
-            copy.name = original.name + "(Clone)";
-            return copy;
-        }
+        /// <summary>A GameObject comes back as a copy of its whole hierarchy, with copies of its components.</summary>
+        public static Object Instantiate(Object original) => ((GameObject)original).Copy(null);
 
+        /// <summary>A GameObject leaves its parent, its children with it, and is gone from the scene.</summary>
         public static void Destroy(Object obj)
         {
             if (obj is GameObject go)
@@ -33,10 +27,6 @@ namespace UnityEngine
                 foreach (var t in go.GetComponentsInChildren<Transform>(true))
                     t.gameObject.destroyed = true;
             }
-            else if (obj is Component c)
-                c.gameObject.components.Remove(c);
-            if (obj is not null)
-                obj.destroyed = true;
         }
     }
 

@@ -37,8 +37,6 @@ namespace UnityEngine
         public Mesh sharedMesh { get; set; }
 
         public void SetBlendShapeWeight(int index, float value) => _weights[index] = value;
-
-        public float GetBlendShapeWeight(int index) => _weights.TryGetValue(index, out var w) ? w : 0f;
     }
 
     public class Mesh : Object
