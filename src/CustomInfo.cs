@@ -90,8 +90,7 @@ public class CustomInfo
     /// <returns>null if doesn't exist</returns>
     public ICustomItem FindItemByType(CommonBaseItem.CustomizationItemTypes type)
     {
-        // A stored entry whose item can no longer be found would make this throw.
-        return _lstItems.Select(d => d.FindItem(_assetsManager)).FirstOrDefault(it => it.GetCustomType() == type);
+        return _lstItems.Select(d => d.FindItem(_assetsManager)).FirstOrDefault(it => it != null && it.GetCustomType() == type);
     }
 
     public void RemoveItemsType(CommonBaseItem.CustomizationItemTypes type)
