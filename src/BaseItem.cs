@@ -27,7 +27,7 @@ public class BaseItem : CommonBaseItem
   /// An item with no subtype is always visible; otherwise it must equal the chosen head or pants
   /// subtype exactly, not as a flag mask.
   /// </summary>
-  public bool IsItemVisible(ItemSubTypes head, ItemSubTypes punts)
+  public bool IsItemVisible(ItemSubTypes head, ItemSubTypes pants)
   {
     if (ItemSubTypes.None == ItemSubType)		//	Type none
       return true;
@@ -35,7 +35,7 @@ public class BaseItem : CommonBaseItem
       if (head == ItemSubType)				//	Head types
         return true;
     else
-        if (punts == ItemSubType)			//	Pantz types
+        if (pants == ItemSubType)			//	Pants types
         return true;
     else
         return false;

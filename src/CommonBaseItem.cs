@@ -75,7 +75,7 @@ public class CommonBaseItem : ScriptableObject, ICustomItem
     {
       if (_idHashCode == -1)
       {
-        _idHashCode = CulculateIdHashCode();
+        _idHashCode = CalculateIdHashCode();
       }
       return _idHashCode;
     }
@@ -112,7 +112,7 @@ public class CommonBaseItem : ScriptableObject, ICustomItem
     return (Int32)type + id * idMax;
   }
 
-  protected virtual Int32 CulculateIdHashCode()
+  protected virtual Int32 CalculateIdHashCode()
   {
     return CalculateIdHashCode(CustomizationItemType, ItemID);
   }

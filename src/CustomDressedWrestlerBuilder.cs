@@ -71,8 +71,8 @@ public class CustomDressedWrestlerBuilder : CustomWrestlerBuilder
 
   public override void Build(CustomInfo info)
   {
-    // Base build must run first, since texture and clothing steps look up parts under _casheHead
-    // and _casheBody.
+    // Base build must run first, since texture and clothing steps look up parts under _cacheHead
+    // and _cacheBody.
     base.Build(info);
     
     // Tattoos are combined before clothing so the tattooed skin material exists when
@@ -96,7 +96,7 @@ public class CustomDressedWrestlerBuilder : CustomWrestlerBuilder
     {
       foreach(var item in _info.ListItems)
       {
-        BuildItem(item.FindItem(_assetsManager), item.HilightColor);
+        BuildItem(item.FindItem(_assetsManager), item.HighlightColor);
       }
     }
     catch(Exception e)
@@ -210,7 +210,7 @@ public class CustomDressedWrestlerBuilder : CustomWrestlerBuilder
     foreach(var pair in dictTextureItemsProps)
     {
       var material = pair.Key.GetComponent<Renderer>().material;
-      var texturepropeties = new List<RenderTextureCombiner.MulTexProperty>();
+      var textureProperties = new List<RenderTextureCombiner.MulTexProperty>();
       foreach(var titem in pair.Value)
       {
         var diftext = Resources.Load<Texture2D>(titem.diftexture);
@@ -222,9 +222,9 @@ public class CustomDressedWrestlerBuilder : CustomWrestlerBuilder
         
         	var mtex = new RenderTextureCombiner.MulTexProperty
         { name = titem.name, tex= diftext, bump = bump };
-        texturepropeties.Add(mtex);
+        textureProperties.Add(mtex);
       }
-      var tcomb = new TextureCombiner(material, texturepropeties);
+      var tcomb = new TextureCombiner(material, textureProperties);
       tcomb.Apply();
     }
   }
@@ -330,14 +330,14 @@ public class CustomDressedWrestlerBuilder : CustomWrestlerBuilder
         // Head and mask items replace or apply to the whole head object.
         if ((type == CommonBaseItem.CustomizationItemTypes.Mask) || (type == CommonBaseItem.CustomizationItemTypes.Head))
         {
-          objects.Add( _casheHead.gameObject );
+          objects.Add( _cacheHead.gameObject );
           return objects;
         }
         else
           if ((type == CommonBaseItem.CustomizationItemTypes.TatooHead) || (type == CommonBaseItem.CustomizationItemTypes.TattoFace) || (type == CommonBaseItem.CustomizationItemTypes.Beard) || (type == CommonBaseItem.CustomizationItemTypes.Haircut))
         {
           // Face-level items target only the "ch_head" mesh; the first match is returned.
-          var targetBody = _casheHead.transform.GetComponentsInChildren<SkinnedMeshRenderer>();
+          var targetBody = _cacheHead.transform.GetComponentsInChildren<SkinnedMeshRenderer>();
           foreach(var t in targetBody)
           {
             if (t.gameObject.name.Contains("ch_head"))
@@ -354,7 +354,7 @@ public class CustomDressedWrestlerBuilder : CustomWrestlerBuilder
       foreach(string bodypart in partslist)
       {
         // Missing child names are skipped, so the result may be shorter than the mapping.
-        Transform t = MeshUtil.FindChildByName(bodypart, _casheBody.transform);
+        Transform t = MeshUtil.FindChildByName(bodypart, _cacheBody.transform);
         if (null != t)
         {
           objects.Add(t.gameObject);

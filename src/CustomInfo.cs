@@ -48,23 +48,23 @@ public class CustomInfo
         public DataItem(int hashCode, Color color)
             : this(hashCode)
         {
-            HilightColor = color;
+            HighlightColor = color;
         }
 
         private DataItem()
         {
-            HilightColor = Color.white;
+            HighlightColor = Color.white;
         }
 
         public ICustomItem FindItem(AssetsManager mgr)
         {
             // A failed lookup is not cached, so it is retried on every call.
-            if (null == _cashItem)
-                _cashItem = mgr.FindItem(_hashCode);
-            return _cashItem;
+            if (null == _cacheItem)
+                _cacheItem = mgr.FindItem(_hashCode);
+            return _cacheItem;
         }
 
-        public int HachCode
+        public int HashCode
         {
             get
             {
@@ -79,12 +79,12 @@ public class CustomInfo
 
         void ResetCache()
         {
-            _cashItem = null;
+            _cacheItem = null;
         }
 
-        public Color32 HilightColor;
+        public Color32 HighlightColor;
         int _hashCode;
-        ICustomItem _cashItem;
+        ICustomItem _cacheItem;
     }
 
     /// <returns>null if doesn't exist</returns>

@@ -9,8 +9,8 @@ public class CustomWrestlerBuilder : WrestlerBuilder
 {
   protected AssetsManager _assetsManager;
 
-  protected Transform _casheHead;
-  protected Transform _casheBody;
+  protected Transform _cacheHead;
+  protected Transform _cacheBody;
 
   protected Transform _root;
 
@@ -66,8 +66,8 @@ public class CustomWrestlerBuilder : WrestlerBuilder
         Debug.LogError( String.Format("BuildWrestler: Head item is not found. race:{0}, type:{1}", _info.RaceType, _info.BodyType) );
         return;
       }
-      _casheHead = CombineMesh( head.Widget3D, false, head ).transform;
-      _casheHead.parent = _root;
+      _cacheHead = CombineMesh( head.Widget3D, false, head ).transform;
+      _cacheHead.parent = _root;
 
       // Body race follows the head's race, not _info.RaceType, which appears only in the log.
       CustomizationItem body = _assetsManager.FindBody(head.raceType, _info.BodyType);
@@ -77,13 +77,13 @@ public class CustomWrestlerBuilder : WrestlerBuilder
         // Returns with only the head built and no height change.
         return;
       }
-      _casheBody = CombineMesh( body.Widget3D, false, body ).transform;
-      _casheBody.parent = _root;
+      _cacheBody = CombineMesh( body.Widget3D, false, body ).transform;
+      _cacheBody.parent = _root;
       
       // Throws KeyNotFoundException for a stature outside Small, Normal and Tall; the catch logs
       // it.
       var ratio = _dictStatureRatios[_info.StatureType];
-      ChangeCharactereHeight( ratio );
+      ChangeCharacterHeight( ratio );
 
     }
     catch(Exception e)

@@ -38,11 +38,11 @@ public class CustomizationItem : BaseItem
   
   public float[] blendShapeWeight;
 	
-  protected override Int32 CulculateIdHashCode()
+  protected override Int32 CalculateIdHashCode()
   {
     // Adds body and race so differently shaped variants of one id get distinct hashes; example:
     // Normal (2) plus Afro (16) adds 180000.
-    return base.CulculateIdHashCode() + 10000 * ((Int32)bodyType + (Int32)raceType );
+    return base.CalculateIdHashCode() + 10000 * ((Int32)bodyType + (Int32)raceType );
   }
   
   /// <summary>

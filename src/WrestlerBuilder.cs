@@ -186,7 +186,7 @@ public abstract class WrestlerBuilder : IWrestlerBuilder
     /// The leg's current Y scale is taken as the previous ratio, so calls are relative: going from
     /// 1.0 to 1.1 raises the joints root by 0.9 × 0.1 = 0.09, and repeating 1.1 moves nothing.
     /// </summary>
-    protected void ChangeCharactereHeight(float heightRatio)
+    protected void ChangeCharacterHeight(float heightRatio)
     {
         try
         {
