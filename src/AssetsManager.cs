@@ -36,8 +36,7 @@ public class AssetsManager
   public CustomizationItem FindHead(Int32 id)
   {
     // Returns null both when no head matches and when the match is not a CustomizationItem.
-    ICustomItem it = _items.Find(item => item.GetCustomType() == CommonBaseItem.CustomizationItemTypes.Head && item.GetId() == id);
-    return it as CustomizationItem;
+    return _items.Find(item => item.GetCustomType() == CommonBaseItem.CustomizationItemTypes.Head && item.GetId() == id) as CustomizationItem;
   }
   
   public IList<ICustomItem> FindItems(CommonBaseItem.CustomizationItemTypes itype)
@@ -75,14 +74,11 @@ public class AssetsManager
   /// </summary>
   public ICustomItem FindItem(Int32 hashcodeid)
   {
-    ICustomItem it = _items.Find(item => item.GetIdHashCode() == hashcodeid);
-    
-    return it;
+    return _items.Find(item => item.GetIdHashCode() == hashcodeid);
   }
   
   public ICustomItem FindItem(CommonBaseItem.CustomizationItemTypes type, Int32 itemId)
   {
-    ICustomItem it = _items.Find(item => item.GetCustomType() == type && item.GetId() == itemId);
-    return it;
+    return _items.Find(item => item.GetCustomType() == type && item.GetId() == itemId);
   }
 }

@@ -18,54 +18,52 @@ public class CustomDressedWrestlerBuilder : CustomWrestlerBuilder
   public CustomDressedWrestlerBuilder(GameObject skeleton, AssetsManager mgr) : 
   base(skeleton, mgr)
   {
-    var DictBodyParts = new Dictionary<CommonBaseItem.CustomizationItemTypes, ICollection<String> >();
-    DictBodyParts.Add(CommonBaseItem.CustomizationItemTypes.Elbow,
+    _kDictPartNames = new Dictionary<CommonBaseItem.CustomizationItemTypes, ICollection<String> >();
+    _kDictPartNames.Add(CommonBaseItem.CustomizationItemTypes.Elbow,
       new Collection<String>{
         "ch_elbow"
       });
-    DictBodyParts.Add(CommonBaseItem.CustomizationItemTypes.Foot,
+    _kDictPartNames.Add(CommonBaseItem.CustomizationItemTypes.Foot,
       new Collection<String>{
         "ch_foot","ch_shin"
       });
-    DictBodyParts.Add(CommonBaseItem.CustomizationItemTypes.Arms,
+    _kDictPartNames.Add(CommonBaseItem.CustomizationItemTypes.Arms,
       new Collection<String>{
         "ch_arm"
       });
-    DictBodyParts.Add(CommonBaseItem.CustomizationItemTypes.Torso,
+    _kDictPartNames.Add(CommonBaseItem.CustomizationItemTypes.Torso,
       new Collection<String>{
         "ch_torso"
       });
-    DictBodyParts.Add(CommonBaseItem.CustomizationItemTypes.Knees,
+    _kDictPartNames.Add(CommonBaseItem.CustomizationItemTypes.Knees,
       new Collection<String>{
         "ch_knee"
       });
-    DictBodyParts.Add(CommonBaseItem.CustomizationItemTypes.Shorts,
+    _kDictPartNames.Add(CommonBaseItem.CustomizationItemTypes.Shorts,
       new Collection<String>{
         "ch_pelvis"
       });
-    DictBodyParts.Add(CommonBaseItem.CustomizationItemTypes.KShorts,
+    _kDictPartNames.Add(CommonBaseItem.CustomizationItemTypes.KShorts,
       new Collection<String>{
         "ch_pelvis", "ch_knee"
       });
-    DictBodyParts.Add(CommonBaseItem.CustomizationItemTypes.Trousers,
+    _kDictPartNames.Add(CommonBaseItem.CustomizationItemTypes.Trousers,
       new Collection<String>{
         "ch_pelvis", "ch_shin", "ch_knee"
       });
-    DictBodyParts.Add(CommonBaseItem.CustomizationItemTypes.TatooTorsoFront,
+    _kDictPartNames.Add(CommonBaseItem.CustomizationItemTypes.TatooTorsoFront,
       new Collection<String>{
         "ch_torso"
       });
-    DictBodyParts.Add(CommonBaseItem.CustomizationItemTypes.TattoTorsoBack,
+    _kDictPartNames.Add(CommonBaseItem.CustomizationItemTypes.TattoTorsoBack,
       new Collection<String>{
         "ch_torso"
       });
-    DictBodyParts.Add(CommonBaseItem.CustomizationItemTypes.TattoArm,
+    _kDictPartNames.Add(CommonBaseItem.CustomizationItemTypes.TattoArm,
       new Collection<String>{
         "ch_torso", "ch_elbow"
       });
 
-    _kDictPartNames = DictBodyParts;
-      
     dictTextureItemsProps = new Dictionary<GameObject, List<TextureItem> >();
   }
 
@@ -145,7 +143,7 @@ public class CustomDressedWrestlerBuilder : CustomWrestlerBuilder
     try
     {
       // White means no tint, so the mask texture is not loaded.
-      if (Color.white == (Color)color32)
+      if (Color.white == color32)
       {
         return;
       }
@@ -220,12 +218,10 @@ public class CustomDressedWrestlerBuilder : CustomWrestlerBuilder
         if (titem.specular != String.Empty)
           bump = Resources.Load<Texture2D>(titem.specular);
         
-        	var mtex = new RenderTextureCombiner.MulTexProperty
-        { name = titem.name, tex= diftext, bump = bump };
-        textureProperties.Add(mtex);
+        textureProperties.Add(new RenderTextureCombiner.MulTexProperty
+        { name = titem.name, tex= diftext, bump = bump });
       }
-      var tcomb = new TextureCombiner(material, textureProperties);
-      tcomb.Apply();
+      new TextureCombiner(material, textureProperties).Apply();
     }
   }
 
@@ -301,8 +297,7 @@ public class CustomDressedWrestlerBuilder : CustomWrestlerBuilder
           if ((mat != null) && mat.name.Contains("Zero_skin"))
           {
             // Uses the last renderer found under the source part.
-            Material srcmat = sourceRen.Last().material;
-            newmat.Add(srcmat);
+            newmat.Add(sourceRen.Last().material);
           }
           else
           {

@@ -132,12 +132,12 @@ public class CustomInfo
     }
 
     /// <summary>
-    /// Zero means no subtype and is ignored. Head subtypes set the head dress; every other subtype
+    /// None is ignored. Head subtypes set the head dress; every other subtype
     /// is taken as a pants type.
     /// </summary>
     public void SetCategory(BaseItem.ItemSubTypes itemSubTypes)
     {
-        if (0 == (int)itemSubTypes)
+        if (BaseItem.ItemSubTypes.None == itemSubTypes)
             return;
 
         if (itemSubTypes == BaseItem.ItemSubTypes.HeadSimple
