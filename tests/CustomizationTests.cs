@@ -11,7 +11,7 @@ using SubTypes = BaseItem.ItemSubTypes;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Jobs 1 to 4 on the example's placeholder assets.</summary>
+/// <summary>The catalogue, the choice and both builds on the example's placeholder assets.</summary>
 public class CustomizationTests
 {
     readonly AssetsManager assets;

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 5 to 9 in the example's layout of the fight and results scenes.</summary>
+/// <summary>The fight's controls and the results screen with its buttons, in the example's layout of both scenes.</summary>
 public class FightTests
 {
     readonly MovementInterfaz controls;
